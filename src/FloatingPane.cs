@@ -77,7 +77,6 @@ namespace Panes
         public FloatingPane(Pane p, Form owner) : base()
 		{
             InitializeComponent();
-            SetStyle(ControlStyles.EnableNotifyMessage, true);
             // A window dragged out of another floating window is owned by that window's owner, so
             // every floating window shares one top-level owner.
             if (owner.GetType() == typeof(FloatingPane))
@@ -104,8 +103,7 @@ namespace Panes
             PaneBase.PaneMoving = true;
             isFirstMousePeriod = true;
 
-            // Try to capture focus
-            Capture = true;
+            // Try to capture focus; the mouse is captured once the window is shown
             Focus();
 
             // Subscribe to local notifications
@@ -176,10 +174,10 @@ namespace Panes
         }
 
         /// <summary>
-        /// Receiving these messages needs ControlStyles.EnableNotifyMessage, set in the
-        /// constructor. OnNotifyMessage only observes messages and cannot change or swallow them.
+        /// The switch only observes messages, non-client ones included, and runs before the base
+        /// handles them: on Windows a caption press enters the move loop inside base.WndProc.
         /// </summary>
-        protected override void OnNotifyMessage(System.Windows.Forms.Message m)
+        protected override void WndProc(ref System.Windows.Forms.Message m)
         {
             switch (m.Msg)
             {
@@ -195,7 +193,7 @@ namespace Panes
                         }
 
                     }
-                    return;
+                    break;
                 case WM_NCLBUTTONDOWN:
                     // This identifies a moved away from title bar dragging window to here event
                     if (!isFirstMousePeriod && m.WParam == (IntPtr)(int)HitTestValues.HTCAPTION)
@@ -205,8 +203,9 @@ namespace Panes
                         // The single child of the form is the hosted pane.
                         PaneBase.CurrentMovingPane = Controls[0] as PaneBase;
                     }
-                    return;
+                    break;
             }
+            base.WndProc(ref m);
         }
 
         protected override void Dispose(bool disposing)

@@ -138,6 +138,7 @@ namespace Panes
                 p.DesktopLocation = new Point(MousePosition.X - p.Width / 2, MousePosition.Y - SystemInformation.ToolWindowCaptionHeight / 2);
                 p.Focus();
                 p.Show();
+                p.Capture = true;
             }
         }
 

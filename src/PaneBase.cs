@@ -118,8 +118,9 @@ namespace Panes
                 DockStyle pos = DockStyle.None;
                 int i = value ? 1 : 0;
 
-                // Would be in a race otherwise, with either setting
-                if (Interlocked.CompareExchange(ref paneMoving, i, i) == i) return;
+                // Would be in a race otherwise, with either setting. A volatile read, as Mono's JIT
+                // writes garbage for CompareExchange given one variable as value and comparand.
+                if (Volatile.Read(ref paneMoving) == i) return;
 
                 paneMoving = i;
 
@@ -179,8 +180,8 @@ namespace Panes
         public static void CloseAllPanes()
         {
             int i = 0;
-            // Only the dispose branch leaves i unchanged, because Dispose removes p from RootPanes
-            // and the next root moves into slot i.
+            // A disposed pane leaves i unchanged, because Dispose removes p from RootPanes and the
+            // next root moves into slot i.
             while (i < RootPanes.Count)
             {
                 PaneBase p = RootPanes[i];
@@ -202,7 +203,7 @@ namespace Panes
                         }
                         else i++;
                     }
-                    else i++;
+                    else if (!p.IsDisposed) i++;
                 }
                 else i++;
             }

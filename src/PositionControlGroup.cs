@@ -97,7 +97,7 @@ namespace Panes
         /// </summary>
         public void HideControls(PaneBase parent)
         {
-            if (!ReferenceEquals(parent, lastParent))
+            if (!ReferenceEquals(parent, this.lastParent))
                 return;
 
             PaneBase lastParent = this.lastParent;

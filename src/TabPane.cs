@@ -119,8 +119,8 @@ namespace Panes
             this.SetStyle(ControlStyles.UserPaint, true);
             this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
 
-            this.MinimumSize = new Size(this.MinimumSize.Width, this.Font.Height * 3);
             this.BackColor = System.Drawing.SystemColors.Window;
+            this.MinimumSize = new Size(this.MinimumSize.Width, this.Font.Height * 3);
             
             scroll.Visible = false;
             scroll.Scroll += new ScrollEventHandler(scroll_Scroll);
@@ -138,7 +138,7 @@ namespace Panes
         {
             if (e.Type != ScrollEventType.EndScroll)
             {
-                if (scroll.Value == 0 || e.OldValue > e.NewValue)
+                if (scroll.Value == 0 || scroll.Value > e.NewValue)
                 {
                     for (int i = 0; i < TabItems.Count; ++i)
                         if (TabItems[i].isShown)
