@@ -41,19 +41,12 @@ namespace Panes.Tests
         }
 
         /// <summary>
-        /// A field or property of any visibility; pass a Type for a static one.
+        /// A field of any visibility declared by the object's type; pass a Type for a static one.
         /// </summary>
         public static object Get(object o, string name)
         {
-            const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-            for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, any);
-                if (f != null) return f.GetValue(o is Type ? null : o);
-                PropertyInfo p = t.GetProperty(name, any);
-                if (p != null) return p.GetValue(o is Type ? null : o);
-            }
-            throw new MissingMemberException(name);
+            const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            return (o as Type ?? o.GetType()).GetField(name, any).GetValue(o is Type ? null : o);
         }
 
         /// <summary>
