@@ -87,8 +87,8 @@ namespace Panes
                     this.SuspendLayout();
                     // The pane is sized to the child plus the title and padding, so the child
                     // keeps its size.
-                    this.Width = containedControl.Width + this.Padding.All;
-                    this.Height = containedControl.Height + titleLabel.Height + this.Padding.All;
+                    this.Width = containedControl.Width + this.Padding.Horizontal;
+                    this.Height = containedControl.Height + titleLabel.Height + this.Padding.Vertical;
 
                     Controls.Add(containedControl);
                     // Bringing it to the front makes it dock last, so Fill takes the space left

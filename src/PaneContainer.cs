@@ -194,8 +194,11 @@ namespace Panes
                     {
                         TabPane l = new TabPane(TabPane.TabPaneStyle.Bottom);
                         PaneBase p = (Controls[0] as PaneBase);
+                        // Held while this is briefly empty, so OnControlRemoved does not dispose it
+                        Interlocked.Exchange(ref removing, 1);
                         Controls.Remove(p);
                         Controls.Add(l);
+                        Interlocked.Exchange(ref removing, 0);
                         l.Dock = DockStyle.Fill;
                         // BringToFront moves the TabPane to index 0, so it is docked last and
                         // takes the space the edge panes leave.

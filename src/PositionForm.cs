@@ -159,7 +159,7 @@ namespace Panes
                         p[2] = new PointF(r.X + r.Width* 7/8, r.Y + r.Height* 3/4);
                         break;
                     case DockStyle.Right:
-                        g.FillRectangle(SystemBrushes.Window, r.X+r.Width/2, r.Y, r.Width/2, r.Height);
+                        g.FillRectangle(SystemBrushes.Window, r.X, r.Y, r.Width/2, r.Height);
                         p[0] = new PointF(r.X + r.Width* 3/8, r.Y + r.Height/2);
                         p[1] = new PointF(r.X + r.Width* 1/8, r.Y + r.Height/4);
                         p[2] = new PointF(r.X + r.Width* 1/8, r.Y + r.Height* 3/4);

@@ -374,8 +374,8 @@ namespace Panes
 
                 // Grows a window of tabs outward from displayedIndex, adding the next tab to the
                 // right and then to the left while the total stays below Width. startItem ends at
-                // the leftmost tab added. The running total starts from the selected tab's width.
-                float mywidth = TabItems[SelectedIndex].Width;
+                // the leftmost tab added. The running total starts from the displayed tab's width.
+                float mywidth = TabItems[this.displayedIndex].Width;
                 bool goDown = true;
                 bool goUp = true;
                 int startItem = this.displayedIndex;
@@ -617,6 +617,10 @@ namespace Panes
                         else
                             SelectedIndex = -1;
                     }
+                    // Otherwise the selection stays on its item, one slot lower if the removed
+                    // item was before it; setting it also brings displayedIndex back in range.
+                    else
+                        SelectedIndex = (i < this.SelectedIndex) ? this.SelectedIndex - 1 : this.SelectedIndex;
                     this.RedrawTabs();
                     return;
                 }

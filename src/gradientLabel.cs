@@ -37,6 +37,7 @@ namespace Panes
 
             Rectangle br = new Rectangle(0, 0, Width, Height);
             e.Graphics.FillRectangle(b, br);
+            b.Dispose();
 
             SolidBrush tb = new SolidBrush(this.ForeColor);
             StringFormat format = new StringFormat();
@@ -48,6 +49,8 @@ namespace Panes
             RectangleF tbr = new RectangleF(0, this.Height / 2 - this.Font.Height / 2, this.Width, this.Height);
 
             e.Graphics.DrawString(this.Text, this.Font, tb, tbr, format);
+            tb.Dispose();
+            format.Dispose();
 
         }
     }

@@ -47,6 +47,18 @@ namespace Panes.Tests
                 Assert.Same(first, tabs.SelectedItem.Control);
                 Assert.True(first.Visible);
                 Assert.False(second.Visible);
+
+                // A container that is not a root stays while its one fill pane becomes a tab.
+                PaneContainer inner = new PaneContainer(false);
+                Pane third = Ui.NewPane("Third"), fourth = Ui.NewPane("Fourth");
+                root.AddPane(inner, DockStyle.Left);
+                inner.AddPane(third, DockStyle.Fill);
+                inner.AddPane(fourth, DockStyle.Fill);
+                Assert.False(inner.IsDisposed);
+                Assert.Same(root, inner.Parent);
+                TabPane innerTabs = Assert.IsType<TabPane>(third.Parent);
+                Assert.Same(inner, innerTabs.Parent);
+                Assert.Same(innerTabs, fourth.Parent);
             }
         }
 

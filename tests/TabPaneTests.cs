@@ -108,7 +108,7 @@ namespace Panes.Tests
         }
 
         [Fact]
-        public void RemovingTheSelectedTabSelectsTheNextOrElseThePrevious()
+        public void RemovingATabKeepsTheSelectionOrElseSelectsTheNextOrThePrevious()
         {
             PaneContainer root;
             using (Ui.Show(out root))
@@ -128,6 +128,12 @@ namespace Panes.Tests
                 Click(tabs, items, 2);
                 Assert.Same(panes[3], tabs.SelectedItem.Control);
                 panes[3].Close();
+                Assert.Same(panes[2], tabs.SelectedItem.Control);
+                Assert.True(panes[2].Visible);
+
+                // Removing a tab before the selected one leaves the selection on its item.
+                root.AddPane(Ui.NewPane("E"), DockStyle.Fill);
+                panes[0].Close();
                 Assert.Same(panes[2], tabs.SelectedItem.Control);
                 Assert.True(panes[2].Visible);
             }
