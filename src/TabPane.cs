@@ -112,7 +112,7 @@ namespace Panes
             Initialize();
         }
 
-        new public void Initialize()
+        public void Initialize()
         {   
             this.IsRoot = false;
 
@@ -188,7 +188,7 @@ namespace Panes
         }
 
         /// <summary>
-        /// Gets or sets the CTabStyle to show the tabs with.
+        /// Gets or sets the TabPaneStyle to show the tabs with.
         /// </summary>
         [DefaultValue("CTabStyle.Top")]
         public TabPaneStyle TabStyle
@@ -367,7 +367,7 @@ namespace Panes
 
                     this.Padding = new Padding(
                         (int)pen.Width,
-                        (int)(pen.Width),
+                        (int)pen.Width,
                         (int)pen.Width,
                         this.Font.Height * 2);
                 }
@@ -381,7 +381,7 @@ namespace Panes
                 int startItem = this.displayedIndex;
                 PointF[] final = null;
 
-                float temp_textinset = this.Font.Height / (2f);
+                float textInset = this.Font.Height / 2f;
                 for (int i = 1; i < TabItems.Count; ++i)
                 {
                     if (!goUp ||
@@ -472,7 +472,7 @@ namespace Panes
 
                     temp.DrawString(item.ItemText,
                         this.Font, System.Drawing.SystemBrushes.WindowText,
-                        temp_textinset, temp_textinset);
+                        textInset, textInset);
 
                     // Each tab is drawn at the origin, so translating by its width places the next
                     // one.
@@ -500,9 +500,9 @@ namespace Panes
                     scroll.Left = this.Width - (this.Font.Height * 5 / 2);
 
                     if(this.TabStyle == TabPaneStyle.Top)
-                        scroll.Top = (int)temp_textinset;
+                        scroll.Top = (int)textInset;
                     else
-                        scroll.Top = this.Height - this.Font.Height * 2 + (int)temp_textinset;
+                        scroll.Top = this.Height - this.Font.Height * 2 + (int)textInset;
                 }
                 else if (this.scroll.Visible)
                     this.scroll.Visible = false;
@@ -533,10 +533,10 @@ namespace Panes
         /// </summary>
         private void RecreateTextWidth(TabPaneItem cti, Graphics g)
         {
-            float Height = this.Font.Height;
-            float textInset = Height / 2;
-            float textAngle = Height / (18.0f);
-            float lowerHeight = Height * 2;
+            float fontHeight = this.Font.Height;
+            float textInset = fontHeight / 2;
+            float textAngle = fontHeight / 18.0f;
+            float lowerHeight = fontHeight * 2;
 
             cti.Width = g.MeasureString(cti.ItemText, Font).Width;
 
@@ -544,11 +544,11 @@ namespace Panes
             cti.drawPoints[0] = new PointF(0, lowerHeight);
             cti.drawPoints[1] = new PointF(0, 0);
             cti.drawPoints[2] = new PointF(cti.Width + textInset, 0);
-            cti.drawPoints[3] = new PointF(cti.Width + Height - textAngle * 4, textAngle);
-            cti.drawPoints[4] = new PointF(cti.Width + Height - textAngle * 2, textAngle * 2);
-            cti.drawPoints[5] = new PointF(cti.Width + Height - textAngle, textAngle * 4);
-            cti.drawPoints[6] = new PointF(cti.Width + Height, textInset);
-            cti.drawPoints[7] = new PointF(cti.Width + Height, lowerHeight);
+            cti.drawPoints[3] = new PointF(cti.Width + fontHeight - textAngle * 4, textAngle);
+            cti.drawPoints[4] = new PointF(cti.Width + fontHeight - textAngle * 2, textAngle * 2);
+            cti.drawPoints[5] = new PointF(cti.Width + fontHeight - textAngle, textAngle * 4);
+            cti.drawPoints[6] = new PointF(cti.Width + fontHeight, textInset);
+            cti.drawPoints[7] = new PointF(cti.Width + fontHeight, lowerHeight);
 
             if (tabStyle == TabPaneStyle.Bottom)
             {
@@ -561,7 +561,7 @@ namespace Panes
                 g.ResetTransform();
             }
 
-            cti.Width += Height;// we want a chord width: from start of tab to where the tab's end line would be.
+            cti.Width += fontHeight;// we want a chord width: from start of tab to where the tab's end line would be.
         }
 
         /// <summary>
