@@ -38,7 +38,7 @@ namespace Panes
 
             // The border pen width, rounded up, so the contained control does not cover the border
             // drawn in OnPaint.
-            this.Padding = new Padding((int)Math.Ceiling((double)System.Drawing.SystemPens.ButtonShadow.Width));
+            this.Padding = new Padding((int)Math.Ceiling(System.Drawing.SystemPens.ButtonShadow.Width));
 
             titleLabel.BeginColor = System.Drawing.SystemColors.GradientActiveCaption;
             titleLabel.EndColor = System.Drawing.SystemColors.GradientInactiveCaption;
@@ -276,7 +276,7 @@ namespace Panes
         {
             base.OnPaint(e);
 
-            int p = (int)Math.Ceiling((double)System.Drawing.SystemPens.ButtonShadow.Width);
+            int p = (int)Math.Ceiling(System.Drawing.SystemPens.ButtonShadow.Width);
 
             e.Graphics.DrawRectangle(
                 System.Drawing.SystemPens.ButtonShadow,

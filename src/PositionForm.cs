@@ -249,7 +249,7 @@ namespace Panes
         private void trackTimer_Tick(object sender, System.EventArgs e)
         {
             // Each tick re-runs the hit test with the current cursor position.
-            UpdateDragWindow(new Point(Control.MousePosition.X, Control.MousePosition.Y));
+            UpdateDragWindow(Control.MousePosition);
         }
 
         /// <summary>
