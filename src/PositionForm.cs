@@ -81,7 +81,7 @@ namespace Panes
             InitializeComponent();
             // The designer size is captured here and restored on Load, in case the form is resized
             // between construction and load.
-            sz = this.Size;
+            designSize = this.Size;
             // Position draws from the current Width and Height, so it is set after
             // InitializeComponent.
             Position = position;
@@ -109,7 +109,7 @@ namespace Panes
         /// </param>
         private void PositionForm_Load(object sender, EventArgs e)
         {
-            this.Size = sz;
+            this.Size = designSize;
         }
         #endregion
 
@@ -255,6 +255,6 @@ namespace Panes
         /// <summary>
         /// The size of this control
         /// </summary>
-        private Size sz;
+        private Size designSize;
     }
 }

@@ -9,8 +9,8 @@ namespace Panes
     /// </summary>
     class gradientLabel : Label
     {
-        private Color Color1 = Color.Black;
-        private Color Color2 = Color.Black;
+        private Color beginColor = Color.Black;
+        private Color endColor = Color.Black;
 
         public gradientLabel()
         {
@@ -19,21 +19,21 @@ namespace Panes
 
         public Color BeginColor
         {
-            get { return this.Color1; }
-            set { this.Color1 = value; }
+            get { return this.beginColor; }
+            set { this.beginColor = value; }
         }
 
         public Color EndColor
         {
-            get { return this.Color2; }
-            set { this.Color2 = value; }
+            get { return this.endColor; }
+            set { this.endColor = value; }
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             System.Drawing.Drawing2D.LinearGradientBrush b =
                 new System.Drawing.Drawing2D.LinearGradientBrush
-                    (new Point(0, 0), new Point(0, this.Height), Color1, Color2);
+                    (new Point(0, 0), new Point(0, this.Height), beginColor, endColor);
 
             Rectangle br = new Rectangle(0, 0, Width, Height);
             e.Graphics.FillRectangle(b, br);
