@@ -18,7 +18,7 @@ namespace Panes
         /// <summary>
         /// The id of this pane
         /// </summary>
-        internal int aId;
+        internal int id;
 
         /// <summary>
         /// Every pane which should be searched by Drag 'n' Drop
@@ -35,7 +35,7 @@ namespace Panes
         /// <summary>
         /// The next id to assign to a PaneBase
         /// </summary>
-        static int saId = 0;
+        static int nextId = 0;
 
         /// <summary>
         /// Whether any pane is being moved
@@ -84,19 +84,17 @@ namespace Panes
         /// </summary>
         internal static void UpdateDragWindows()
         {
-            Point displacedMousePosition;
             bool tryMouse = true;
 
             // Get the mouse position
             Point mousePosition = Control.MousePosition;
-            displacedMousePosition = new Point(mousePosition.X, Control.MousePosition.Y);
 
             // Find which PositionForm to display, starting at the end
             // Because deeper PositionForms are form later in RootPanes
             for (int i = RootPanes.Count - 1; i >= 0; i--)
             {
                 PaneBase p = RootPanes[i];
-                if (p.Created && !p.IsDisposed) tryMouse = p.UpdateDragWindow(displacedMousePosition, tryMouse);
+                if (p.Created && !p.IsDisposed) tryMouse = p.UpdateDragWindow(mousePosition, tryMouse);
             }
         }
 
@@ -253,8 +251,8 @@ namespace Panes
             // Ids are never reused, so names run "Panebase0", "Panebase1" and so on.
             Panes.Add(this);
 
-            aId = saId++;
-            Name = "Panebase" + aId;
+            id = nextId++;
+            Name = "Panebase" + id;
         }
 
         /// <summary>
