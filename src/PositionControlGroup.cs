@@ -9,10 +9,10 @@ namespace Panes
     class PositionControlGroup
     {
         private PositionControlGroup() { /* Default Ctor Disabled */ }
-        public PositionControlGroup(bool isRoot) 
+        public PositionControlGroup(bool clustered) 
         {
 
-            this.isRoot = isRoot;
+            this.clustered = clustered;
 
             this.pLeft = new PositionForm(DockStyle.Left);
             this.pRight = new PositionForm(DockStyle.Right);
@@ -28,7 +28,7 @@ namespace Panes
         }
 
         PaneBase lastParent = null;
-        bool isRoot = false;
+        bool clustered = false;
         PositionForm pLeft, pRight, pTop, pBottom, pFill;
 
         private List<Form> Forms = new List<Form>();
@@ -55,7 +55,7 @@ namespace Panes
                 this.pFill.Left = this.pTop.Left = this.pBottom.Left =
                     bounds.Left + bounds.Width / 2 - this.pTop.Width / 2;
 
-                if (!isRoot)
+                if (!clustered)
                 {
                     this.pLeft.Left = bounds.Left + this.pLeft.Width / 2;
                     this.pRight.Left = bounds.Left + bounds.Width - (this.pRight.Width + this.pRight.Width / 2);
@@ -99,8 +99,6 @@ namespace Panes
         {
             if (!ReferenceEquals(parent, this.lastParent))
                 return;
-
-            PaneBase lastParent = this.lastParent;
 
             if (visible)
             {

@@ -5,14 +5,14 @@ namespace Panes
 {
     /// <summary>
     /// All instances share two static indicator groups, created on first construction. A root
-    /// PaneContainer uses r_Group, whose indicators sit near the edges. Every other pane uses
-    /// c_Group, whose indicators cluster at the centre.
+    /// PaneContainer uses rootGroup, whose indicators sit near the edges. Every other pane uses
+    /// centreGroup, whose indicators cluster at the centre.
     /// </summary>
     sealed class PositionControls
     {
         private PaneBase parent;
-        private bool isPc;
-        private static PositionControlGroup r_Group, c_Group = null;
+        private bool isPaneContainer;
+        private static PositionControlGroup rootGroup, centreGroup = null;
 
         private PositionControls()
         {
@@ -22,38 +22,38 @@ namespace Panes
         public PositionControls(PaneBase parent)
         {
             this.parent = parent;
-            this.isPc = parent.GetType() == typeof(PaneContainer);
-            if (r_Group == null)
-                r_Group = new PositionControlGroup(false);
-            if (c_Group == null)
-                c_Group = new PositionControlGroup(true);
+            this.isPaneContainer = parent.GetType() == typeof(PaneContainer);
+            if (rootGroup == null)
+                rootGroup = new PositionControlGroup(false);
+            if (centreGroup == null)
+                centreGroup = new PositionControlGroup(true);
         }
 
         public void UpdateDragWindows(Point mousePosition)
         {
-            if (isPc && parent.IsRoot)
+            if (isPaneContainer && parent.IsRoot)
             {
-                r_Group.UpdateDragWindows(parent, mousePosition);
+                rootGroup.UpdateDragWindows(parent, mousePosition);
                 return;
             }
-            c_Group.UpdateDragWindows(parent, mousePosition);
+            centreGroup.UpdateDragWindows(parent, mousePosition);
         }
 
         public void HideControls()
         {
-            if (isPc && parent.IsRoot)
+            if (isPaneContainer && parent.IsRoot)
             {
-                r_Group.HideControls(parent);
+                rootGroup.HideControls(parent);
                 return;
             }
-            c_Group.HideControls(parent);
+            centreGroup.HideControls(parent);
         }
 
         public DockStyle GetSelectedPosition()
         {
-            if (isPc && parent.IsRoot)
-                return r_Group.GetSelectedPosition(parent);
-            return c_Group.GetSelectedPosition(parent);
+            if (isPaneContainer && parent.IsRoot)
+                return rootGroup.GetSelectedPosition(parent);
+            return centreGroup.GetSelectedPosition(parent);
         }
 
         /// <summary>
@@ -61,8 +61,8 @@ namespace Panes
         /// </summary>
         public static void ResetSelectedPosition()
         {
-            c_Group.ResetSelectedPosition();
-            r_Group.ResetSelectedPosition();
+            centreGroup.ResetSelectedPosition();
+            rootGroup.ResetSelectedPosition();
         }
     }
 }

@@ -87,7 +87,7 @@ namespace Panes.Tests
         public static Form Indicator(PaneBase target, DockStyle side)
         {
             bool edges = target is PaneContainer && target.IsRoot;
-            object group = Get(typeof(PositionControls), edges ? "r_Group" : "c_Group");
+            object group = Get(typeof(PositionControls), edges ? "rootGroup" : "centreGroup");
             string name = side == DockStyle.Fill ? "pFill" : "p" + side;
             return (Form)Get(group, name);
         }
