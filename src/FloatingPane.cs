@@ -187,7 +187,7 @@ namespace Panes
                     if (!isFirstMousePeriod && m.WParam == (IntPtr)(int)HitTestValues.HTCAPTION)
                     {
                         // End pane dragging once the mouse buttons are released over the title bar
-                        if (!isFirstMousePeriod && PaneBase.PaneMoving && MouseButtons == 0)
+                        if (!isFirstMousePeriod && PaneBase.PaneMoving && MouseButtons == MouseButtons.None)
                         {
                             PaneBase.PaneMoving = false;
                         }

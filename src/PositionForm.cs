@@ -223,7 +223,7 @@ namespace Panes
                 this.IsSelected = true;
                 
                 // Hide everything if mouse button released
-                if (MouseButtons == 0)
+                if (MouseButtons == MouseButtons.None)
                 {
                     // The timer is stopped before the drop, so no tick reruns this check after the
                     // drag has ended.
