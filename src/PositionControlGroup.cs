@@ -97,7 +97,7 @@ namespace Panes
         /// </summary>
         public void HideControls(PaneBase parent)
         {
-            if (!ReferenceEquals(parent, this.lastParent))
+            if (!ReferenceEquals(parent, lastParent))
                 return;
 
             if (visible)
